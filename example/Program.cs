@@ -1,0 +1,29 @@
+// The host's part, as a game script on an Android player does it: the player reports Android, then the game
+// calls the plug-in and prints every event that arrives. Unity and the ad SDK are the stand-ins in stubs/.
+using System;
+using UnityEngine;
+using Wind.Advertisements;
+
+if (args.Length < 3)
+{
+    Console.WriteLine("usage: <appId> <apiKey> <rewardedPlacementId>");
+    return 1;
+}
+
+Application.platform = RuntimePlatform.Android;
+Advertisement.Init(args[0], args[1]);
+Advertisement.RequestPermission();
+
+WindRewardVideoAdvertisement rewarded = WindRewardVideoAdvertisement.Instance();
+rewarded.SetAdLoadSuccessListener(id => Console.WriteLine("rewarded load success: " + id));
+rewarded.SetAdLoadFailedListener((id, error) => Console.WriteLine("rewarded load failed: " + id + " " + error));
+rewarded.SetAdPlayListener(id => Console.WriteLine("rewarded play: " + id));
+rewarded.SetAdVideoPlayEndListener(id => Console.WriteLine("rewarded video play end: " + id));
+rewarded.SetAdClickedListener(id => Console.WriteLine("rewarded clicked: " + id));
+rewarded.SetAdClosedListener((id, info) => Console.WriteLine("rewarded closed: " + id + " " + info));
+rewarded.SetAdPlayFailedListener((id, error) => Console.WriteLine("rewarded play failed: " + id + " " + error));
+
+rewarded.LoadRequest(args[2]);
+Console.WriteLine("rewarded ready: " + rewarded.Ready(args[2]));
+rewarded.PlayAd(args[2]);
+return 0;
