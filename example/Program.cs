@@ -16,6 +16,8 @@ Advertisement.RequestPermission();
 
 WindRewardVideoAdvertisement rewarded = WindRewardVideoAdvertisement.Instance();
 rewarded.SetAdLoadSuccessListener(id => Console.WriteLine("rewarded load success: " + id));
+rewarded.SetAdServerDidSuccessListener(id => Console.WriteLine("rewarded pre-load success: " + id));
+rewarded.SetAdServerDidFailListener(id => Console.WriteLine("rewarded pre-load failed: " + id));
 rewarded.SetAdLoadFailedListener((id, error) => Console.WriteLine("rewarded load failed: " + id + " " + error));
 rewarded.SetAdPlayListener(id => Console.WriteLine("rewarded play: " + id));
 rewarded.SetAdVideoPlayEndListener(id => Console.WriteLine("rewarded video play end: " + id));

@@ -132,6 +132,8 @@ namespace Wind.Advertisements
 
         public delegate void OnAdVideoPlayEnd_Delegate(string placementId);
 
+        public abstract void SetAdServerDidSuccessListener(OnAdServerDidSuccess_Delegate callback);
+        public abstract void SetAdServerDidFailListener(OnAdServerDidFail_Delegate callback);
         public abstract void SetAdLoadSuccessListener(OnAdLoadSuccess_Delegate callback);
         public abstract void SetAdPlayListener(OnAdPlay_Delegate callback);
         public abstract void SetAdClickedListener(OnAdClicked_Delegate callback);

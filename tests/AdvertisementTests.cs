@@ -80,7 +80,7 @@ namespace Wind.Advertisements.Tests
             Assert.True(ad.Ready("r1"));
             ad.PlayAd("r1");
 
-            Assert.Equal(new[] { "load r1", "play r1", "end r1", "closed r1 True" }, events);
+            Assert.Equal(new[] { "load r1", "cached r1", "play r1", "end r1", "closed r1 True" }, events);
             Assert.False(ad.Ready("r1"));
         }
 
@@ -111,16 +111,19 @@ namespace Wind.Advertisements.Tests
 
             listener.Invoke("onVideoAdClicked", "r2");
             listener.Invoke("onVideoAdPlayError", new WindAdError(7, "broken"), "r2");
+            listener.Invoke("onVideoAdPreLoadFail", "r2");
             ad.SetAdClickedListener(null);
             listener.Invoke("onVideoAdClicked", "r2");
 
-            Assert.Equal(new[] { "click r2", "play failed r2 7 WindAdError{code=7, message=broken}" }, events);
+            Assert.Equal(new[] { "click r2", "play failed r2 7 WindAdError{code=7, message=broken}", "cache failed r2" }, events);
         }
 
         private WindRewardVideoAdvertisement listenRewarded()
         {
             WindRewardVideoAdvertisement ad = WindRewardVideoAdvertisement.Instance();
             ad.SetAdLoadSuccessListener(id => events.Add("load " + id));
+            ad.SetAdServerDidSuccessListener(id => events.Add("cached " + id));
+            ad.SetAdServerDidFailListener(id => events.Add("cache failed " + id));
             ad.SetAdLoadFailedListener((id, error) => events.Add("load failed " + id + " " + error.Code + " " + error.Message));
             ad.SetAdPlayListener(id => events.Add("play " + id));
             ad.SetAdVideoPlayEndListener(id => events.Add("end " + id));

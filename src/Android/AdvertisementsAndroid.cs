@@ -142,6 +142,16 @@ namespace Wind.Advertisements.Android
             return getWindRewardedVideoAd().Call<bool>("isReady", placementId);
         }
 
+        public override void SetAdServerDidSuccessListener(OnAdServerDidSuccess_Delegate callback)
+        {
+            RewardVideoAd.onAdServerDidSuccessCallback = callback;
+        }
+
+        public override void SetAdServerDidFailListener(OnAdServerDidFail_Delegate callback)
+        {
+            RewardVideoAd.onAdServerDidFailCallback = callback;
+        }
+
         public override void SetAdClickedListener(OnAdClicked_Delegate callback)
         {
             RewardVideoAd.onAdClickedCallback = callback;
