@@ -4,9 +4,9 @@ using System;
 using UnityEngine;
 using Wind.Advertisements;
 
-if (args.Length < 3)
+if (args.Length < 4)
 {
-    Console.WriteLine("usage: <appId> <apiKey> <rewardedPlacementId>");
+    Console.WriteLine("usage: <appId> <apiKey> <rewardedPlacementId> <fullscreenPlacementId>");
     return 1;
 }
 
@@ -28,4 +28,19 @@ rewarded.SetAdPlayFailedListener((id, error) => Console.WriteLine("rewarded play
 rewarded.LoadRequest(args[2]);
 Console.WriteLine("rewarded ready: " + rewarded.Ready(args[2]));
 rewarded.PlayAd(args[2]);
+
+WindFullscreenVideoAdvertisement fullscreen = WindFullscreenVideoAdvertisement.Instance();
+fullscreen.SetFullscreenVideoAdLoadSuccessListener(id => Console.WriteLine("full-screen load success: " + id));
+fullscreen.SetFullscreenVideoAdServerDidSuccessListener(id => Console.WriteLine("full-screen pre-load success: " + id));
+fullscreen.SetFullscreenVideoAdServerDidFailListener(id => Console.WriteLine("full-screen pre-load failed: " + id));
+fullscreen.SetFullscreenVideoAdLoadErrorListener((id, error) => Console.WriteLine("full-screen load error: " + id + " " + error));
+fullscreen.SetFullscreenVideoAdPlayStartListener(id => Console.WriteLine("full-screen play start: " + id));
+fullscreen.SetFullscreenVideoAdPlayEndListener(id => Console.WriteLine("full-screen play end: " + id));
+fullscreen.SetFullscreenVideoAdClickedListener(id => Console.WriteLine("full-screen clicked: " + id));
+fullscreen.SetFullscreenVideoAdClosedListener(id => Console.WriteLine("full-screen closed: " + id));
+fullscreen.SetFullscreenVideoAdPlayErrorListener((id, error) => Console.WriteLine("full-screen play error: " + id + " " + error));
+
+fullscreen.LoadRequest(args[3]);
+Console.WriteLine("full-screen ready: " + fullscreen.Ready(args[3]));
+fullscreen.PlayAd(args[3]);
 return 0;

@@ -181,5 +181,33 @@ namespace Wind.Advertisements
         public delegate void OnFullscreenVideoAdLoadErrorDelegate(string placementId, Error error);
 
         public delegate void OnFullscreenVideoAdPlayErrorDelegate(string placementId, Error error);
+
+        public abstract void SetFullscreenVideoAdServerDidSuccessListener(OnFullscreenVideoAdServerDidSuccessDelegate callback);
+        public abstract void SetFullscreenVideoAdServerDidFailListener(OnFullscreenVideoAdServerDidFailDelegate callback);
+        public abstract void SetFullscreenVideoAdLoadSuccessListener(OnFullscreenVideoAdLoadSuccessDelegate callback);
+        public abstract void SetFullscreenVideoAdPlayStartListener(OnFullscreenVideoAdPlayStartDelegate callback);
+        public abstract void SetFullscreenVideoAdPlayEndListener(OnFullscreenVideoAdPlayEndDelegate callback);
+        public abstract void SetFullscreenVideoAdClickedListener(OnFullscreenVideoAdClickedDelegate callback);
+        public abstract void SetFullscreenVideoAdClosedListener(OnFullscreenVideoAdClosedDelegate callback);
+        public abstract void SetFullscreenVideoAdLoadErrorListener(OnFullscreenVideoAdLoadErrorDelegate callback);
+        public abstract void SetFullscreenVideoAdPlayErrorListener(OnFullscreenVideoAdPlayErrorDelegate callback);
+        public abstract void LoadRequest(string placementId);
+        public abstract void PlayAd(string placementId);
+        public abstract bool Ready(string placementId);
+
+        /// <summary>
+        /// Returns null on any platform other than Android, so callers must check before use.
+        /// </summary>
+        public static WindFullscreenVideoAdvertisement Instance()
+        {
+            switch (Application.platform)
+            {
+                case RuntimePlatform.Android:
+                    Debug.Log("dll -- Wind.Advertisements.Android.FullscreenVideoAd");
+                    return Android.FullscreenVideoAd.Instanced;
+                default:
+                    return null;
+            }
+        }
     }
 }

@@ -80,11 +80,21 @@ namespace com.sigmob.windad
         }
     }
 
+    public abstract class WindAdRequest
+    {
+        public readonly string placementId;
+
+        protected WindAdRequest(string placementId)
+        {
+            this.placementId = placementId;
+        }
+    }
+
     /// <summary>
     /// What each kind of video ad shares: the placements loaded and not yet shown, and the events sent
     /// to its listener, whose method names start with the kind's prefix.
     /// </summary>
-    public abstract class WindVideoAd
+    public abstract class WindVideoAd<TRequest> where TRequest : WindAdRequest
     {
         private readonly string listenerInterface;
         private readonly string eventPrefix;
@@ -108,8 +118,9 @@ namespace com.sigmob.windad
             this.listener = listener;
         }
 
-        protected bool load(string placementId)
+        public bool loadAd(TRequest request)
         {
+            string placementId = request.placementId;
             WindAdError error = !WindAds.sharedAds().started ? new WindAdError(600100, "SDK not started")
                 : string.IsNullOrEmpty(placementId) ? new WindAdError(600101, "placement id is empty")
                 : null;
@@ -130,8 +141,9 @@ namespace com.sigmob.windad
             return loaded.Contains(placementId);
         }
 
-        protected bool play(string placementId)
+        public bool show(object activity, TRequest request)
         {
+            string placementId = request.placementId;
             if (!loaded.Remove(placementId))
             {
                 send("PlayError", new WindAdError(600102, "ad not ready"), placementId);
@@ -155,7 +167,7 @@ namespace com.sigmob.windad
 
 namespace com.sigmob.windad.rewardedVideo
 {
-    public sealed class WindRewardedVideoAd : WindVideoAd
+    public sealed class WindRewardedVideoAd : WindVideoAd<WindRewardAdRequest>
     {
         private static readonly WindRewardedVideoAd shared = new WindRewardedVideoAd();
 
@@ -174,29 +186,17 @@ namespace com.sigmob.windad.rewardedVideo
             setListener(listener);
         }
 
-        public bool loadAd(WindRewardAdRequest request)
-        {
-            return load(request.placementId);
-        }
-
-        public bool show(object activity, WindRewardAdRequest request)
-        {
-            return play(request.placementId);
-        }
-
         protected override void sendClosed(string placementId)
         {
             send("Closed", new WindRewardInfo(true), placementId);
         }
     }
 
-    public sealed class WindRewardAdRequest
+    public sealed class WindRewardAdRequest : WindAdRequest
     {
-        public readonly string placementId;
-
         public WindRewardAdRequest(string placementId, string userId, object options)
+            : base(placementId)
         {
-            this.placementId = placementId;
         }
     }
 
@@ -212,6 +212,42 @@ namespace com.sigmob.windad.rewardedVideo
         public bool isComplete()
         {
             return complete;
+        }
+    }
+}
+
+namespace com.sigmob.windad.fullscreenvideo
+{
+    public sealed class WindFullScreenVideoAd : WindVideoAd<WindFullScreenAdRequest>
+    {
+        private static readonly WindFullScreenVideoAd shared = new WindFullScreenVideoAd();
+
+        private WindFullScreenVideoAd()
+            : base("com.sigmob.windad.fullscreenvideo.WindFullScreenVideoAdListener", "onFullScreenVideoAd")
+        {
+        }
+
+        public static WindFullScreenVideoAd sharedInstance()
+        {
+            return shared;
+        }
+
+        public void setWindFullScreenVideoAdListener(AndroidJavaProxy listener)
+        {
+            setListener(listener);
+        }
+
+        protected override void sendClosed(string placementId)
+        {
+            send("Closed", placementId);
+        }
+    }
+
+    public sealed class WindFullScreenAdRequest : WindAdRequest
+    {
+        public WindFullScreenAdRequest(string placementId, string userId, object options)
+            : base(placementId)
+        {
         }
     }
 }

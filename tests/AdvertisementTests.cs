@@ -59,6 +59,7 @@ namespace Wind.Advertisements.Tests
             Assert.Same(options, WindAds.sharedAds().options);
             Assert.Null(WindAds.permissionActivity);
             Assert.Null(WindRewardVideoAdvertisement.Instance());
+            Assert.Null(WindFullscreenVideoAdvertisement.Instance());
         }
 
         [Fact]
@@ -116,6 +117,39 @@ namespace Wind.Advertisements.Tests
             listener.Invoke("onVideoAdClicked", "r2");
 
             Assert.Equal(new[] { "click r2", "play failed r2 7 WindAdError{code=7, message=broken}", "cache failed r2" }, events);
+        }
+
+        [Fact]
+        public void FullscreenLoadReadyPlay()
+        {
+            WindFullscreenVideoAdvertisement ad = listenFullscreen();
+
+            ad.LoadRequest("f1");
+            Assert.True(ad.Ready("f1"));
+            ad.PlayAd("f1");
+
+            Assert.Equal(new[] { "load f1", "cached f1", "play f1", "end f1", "closed f1" }, events);
+            Assert.False(ad.Ready("f1"));
+        }
+
+        [Fact]
+        public void FullscreenPlayOfAnAdNotReadyFailsAtOnceWith610003()
+        {
+            listenFullscreen().PlayAd("never-loaded");
+
+            Assert.Equal(new[] { "play failed never-loaded 610003 全屏视频未准备好" }, events);
+        }
+
+        private WindFullscreenVideoAdvertisement listenFullscreen()
+        {
+            WindFullscreenVideoAdvertisement ad = WindFullscreenVideoAdvertisement.Instance();
+            ad.SetFullscreenVideoAdLoadSuccessListener(id => events.Add("load " + id));
+            ad.SetFullscreenVideoAdServerDidSuccessListener(id => events.Add("cached " + id));
+            ad.SetFullscreenVideoAdPlayStartListener(id => events.Add("play " + id));
+            ad.SetFullscreenVideoAdPlayEndListener(id => events.Add("end " + id));
+            ad.SetFullscreenVideoAdClosedListener(id => events.Add("closed " + id));
+            ad.SetFullscreenVideoAdPlayErrorListener((id, error) => events.Add("play failed " + id + " " + error.Code + " " + error.Message));
+            return ad;
         }
 
         private WindRewardVideoAdvertisement listenRewarded()

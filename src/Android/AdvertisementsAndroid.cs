@@ -289,6 +289,10 @@ namespace Wind.Advertisements.Android
     {
         private static readonly Lazy<FullscreenVideoAd> lazy =
             new Lazy<FullscreenVideoAd>(() => new FullscreenVideoAd());
+
+        public static FullscreenVideoAd Instanced => lazy.Value;
+
+        private AndroidJavaObject mWindFullScreenVideoAd;
         private FullscreenVideoAd()
         {
         }
@@ -302,7 +306,102 @@ namespace Wind.Advertisements.Android
         private static OnFullscreenVideoAdClosedDelegate onAdClosedCallback;
         private static OnFullscreenVideoAdLoadErrorDelegate onAdLoadErrorCallback;
         private static OnFullscreenVideoAdPlayErrorDelegate onAdPlayErrorCallback;
-        
+
+        AndroidJavaObject getWindFullScreenVideoAd()
+        {
+            // Set up once, on the first Load, Play or Ready, as the rewarded one is.
+            if (mWindFullScreenVideoAd == null)
+            {
+                AndroidJavaClass windFullScreenVideoManager =
+                    new AndroidJavaClass("com.sigmob.windad.fullscreenvideo.WindFullScreenVideoAd");
+
+                mWindFullScreenVideoAd =
+                    windFullScreenVideoManager.CallStatic<AndroidJavaObject>("sharedInstance");
+                mWindFullScreenVideoAd.Call("setWindFullScreenVideoAdListener", new EventListener());
+            }
+
+            return mWindFullScreenVideoAd;
+        }
+
+        public override void LoadRequest(string placementId)
+        {
+            Debug.Log("dll--LoadRequest " + placementId);
+            var request = new AndroidJavaObject("com.sigmob.windad.fullscreenvideo.WindFullScreenAdRequest", placementId,
+                "userId", null);
+            getWindFullScreenVideoAd().Call<bool>("loadAd", request);
+        }
+
+        public override void PlayAd(string placementId)
+        {
+            Debug.Log("dll--PlayAd " + placementId);
+            if (this.Ready(placementId))
+            {
+                AndroidJavaObject activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+
+                var request = new AndroidJavaObject("com.sigmob.windad.fullscreenvideo.WindFullScreenAdRequest", placementId,
+                    "userId", null);
+
+                getWindFullScreenVideoAd().Call<bool>("show", activity, request);
+            }
+            else
+            {
+                Error error = new Error(610003, "全屏视频未准备好");
+
+                onAdPlayErrorCallback?.Invoke(placementId, error);
+            }
+        }
+
+        public override bool Ready(string placementId)
+        {
+            Debug.Log("dll--Ready " + placementId);
+            return getWindFullScreenVideoAd().Call<bool>("isReady", placementId);
+        }
+
+        public override void SetFullscreenVideoAdServerDidSuccessListener(OnFullscreenVideoAdServerDidSuccessDelegate callback)
+        {
+            FullscreenVideoAd.onAdServerDidSuccessCallback = callback;
+        }
+
+        public override void SetFullscreenVideoAdServerDidFailListener(OnFullscreenVideoAdServerDidFailDelegate callback)
+        {
+            FullscreenVideoAd.onAdServerDidFailCallback = callback;
+        }
+
+        public override void SetFullscreenVideoAdLoadSuccessListener(OnFullscreenVideoAdLoadSuccessDelegate callback)
+        {
+            FullscreenVideoAd.onAdLoadSuccessCallback = callback;
+        }
+
+        public override void SetFullscreenVideoAdPlayStartListener(OnFullscreenVideoAdPlayStartDelegate callback)
+        {
+            FullscreenVideoAd.onAdPlayStartdCallback = callback;
+        }
+
+        public override void SetFullscreenVideoAdPlayEndListener(OnFullscreenVideoAdPlayEndDelegate callback)
+        {
+            FullscreenVideoAd.onAdPlayEndCallback = callback;
+        }
+
+        public override void SetFullscreenVideoAdClickedListener(OnFullscreenVideoAdClickedDelegate callback)
+        {
+            FullscreenVideoAd.onAdClickedCallback = callback;
+        }
+
+        public override void SetFullscreenVideoAdClosedListener(OnFullscreenVideoAdClosedDelegate callback)
+        {
+            FullscreenVideoAd.onAdClosedCallback = callback;
+        }
+
+        public override void SetFullscreenVideoAdLoadErrorListener(OnFullscreenVideoAdLoadErrorDelegate callback)
+        {
+            FullscreenVideoAd.onAdLoadErrorCallback = callback;
+        }
+
+        public override void SetFullscreenVideoAdPlayErrorListener(OnFullscreenVideoAdPlayErrorDelegate callback)
+        {
+            FullscreenVideoAd.onAdPlayErrorCallback = callback;
+        }
+
 
         /// <summary>
         /// These method names must match the Java full-screen listener interface, because the proxy
