@@ -86,7 +86,8 @@ namespace Wind.Advertisements
         /// </summary>
         public override string ToString()
         {
-            return "{\"code\":" + this.Code + ",\"message\":" + this.Message + "}";
+            return "{\"code\":" + this.Code + ",\"message\":\"" + this.Message?.Replace("\\", "\\\\").Replace("\"", "\\\"")
+                .Replace("\n", "\\n").Replace("\r", "\\r").Replace("\t", "\\t") + "\"}";
         }
     }
 
