@@ -57,16 +57,16 @@ namespace Wind.Advertisements
         /// </summary>
         private static WindAdsInterface createAds()
         {
-            WindAdsInterface _ads = null;
+            WindAdsInterface ads = null;
             switch (Application.platform)
             {
                 case RuntimePlatform.Android:
                     Debug.Log("dll -- new Wind.Advertisements.Android.WindAds();");
-                    _ads = new Android.WindAds();
+                    ads = new Android.WindAds();
                     break;
             }
 
-            return _ads;
+            return ads;
         }
     }
 
