@@ -301,7 +301,7 @@ namespace Wind.Advertisements.Android
         private static OnFullscreenVideoAdServerDidFailDelegate onAdServerDidFailCallback;
         private static OnFullscreenVideoAdPlayEndDelegate onAdPlayEndCallback;
         private static OnFullscreenVideoAdLoadSuccessDelegate onAdLoadSuccessCallback;
-        private static OnFullscreenVideoAdPlayStartDelegate onAdPlayStartdCallback;
+        private static OnFullscreenVideoAdPlayStartDelegate onAdPlayStartCallback;
         private static OnFullscreenVideoAdClickedDelegate onAdClickedCallback;
         private static OnFullscreenVideoAdClosedDelegate onAdClosedCallback;
         private static OnFullscreenVideoAdLoadErrorDelegate onAdLoadErrorCallback;
@@ -374,7 +374,7 @@ namespace Wind.Advertisements.Android
 
         public override void SetFullscreenVideoAdPlayStartListener(OnFullscreenVideoAdPlayStartDelegate callback)
         {
-            FullscreenVideoAd.onAdPlayStartdCallback = callback;
+            FullscreenVideoAd.onAdPlayStartCallback = callback;
         }
 
         public override void SetFullscreenVideoAdPlayEndListener(OnFullscreenVideoAdPlayEndDelegate callback)
@@ -444,7 +444,7 @@ namespace Wind.Advertisements.Android
             {
                 //点击开始播放视频,广告播放时触发
                 Debug.Log("dll--onFullScreenVideoAdPlayStart " + placementId);
-                FullscreenVideoAd.onAdPlayStartdCallback?.Invoke(placementId);
+                FullscreenVideoAd.onAdPlayStartCallback?.Invoke(placementId);
             }
 
             void onFullScreenVideoAdPlayEnd(string placementId)
