@@ -127,8 +127,7 @@ namespace Wind.Advertisements.Android
             }
             else
             {
-                string message = "激励视频未准备好";
-                Error error = new Error(610003, message);
+                Error error = new Error(610003, "激励视频未准备好");
                
                 onAdPlayFailedCallback?.Invoke(placementId, error);
             }
